@@ -30,7 +30,7 @@ namespace ADC
             {
                 if (errorHandler != null)
                 {
-                    errorHandler.ErrorEvent(((int)ErrorCode.ADC_SETTINGS_NOT_FOUND).ToString() + ": " + err.Message);
+                    errorHandler.ErrorEvent(((int)ErrorCode.SYS_CONFDATA_ERR).ToString() + ": " + err.Message);
                 }
             }
             return null;

@@ -58,7 +58,9 @@ namespace ADC
         /// </summary>
         public CDMProcessConfig()
         {
-
+            // hooked once, so that each profile is processed once however often one is chosen
+            bw.DoWork += new DoWorkEventHandler(BackgroundWorker_DoWork);
+            bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(BackgroundWorker_RunWorkerCompleted);
         }
         /// <summary>
         /// method to initialize DMConfigCOM data
@@ -82,7 +84,7 @@ namespace ADC
             {
                 if (errorHandler != null)
                 {
-                    errorHandler.ErrorEvent(((int)ErrorCode.ADC_DM_INTERFACE_ERROR).ToString() + ": " + err.Message);
+                    errorHandler.ErrorEvent(((int)ErrorCode.SYS_DMCONF_ERR).ToString() + ": " + err.Message);
                 }
             }
         }
@@ -102,8 +104,6 @@ namespace ADC
 
             // configure background worker
             bw.WorkerSupportsCancellation = true;
-            bw.DoWork += new DoWorkEventHandler(BackgroundWorker_DoWork);
-            bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(BackgroundWorker_RunWorkerCompleted);
 
             // start background working
             bw.RunWorkerAsync();
@@ -162,14 +162,14 @@ namespace ADC
                 }
                 catch (System.Exception err)
                 {
-                    errorEventList.Add(((int)ErrorCode.ADC_CONFIGS_NOT_PROCESSED).ToString() + ": " + err.Message); 
+                    errorEventList.Add(((int)ErrorCode.SYS_DMCONF_WRITE_ERR).ToString() + ": " + err.Message); 
                 }
             }
             else
             {
                 if (dmConfigInterface == null || configXmlData == null)
                 {
-                    errorEventList.Add(((int)ErrorCode.ADC_DM_INTERFACE_ERROR).ToString() + ": " + "Unable to configure settings");
+                    errorEventList.Add(((int)ErrorCode.SYS_DMCONF_ERR).ToString() + ": " + "Unable to configure settings");
                 }
 
             }
@@ -194,7 +194,7 @@ namespace ADC
                     {
                         errorHandler.ErrorEvent(errorEventList[index]);
                     }
-                    errorEventList = null;
+                    errorEventList.Clear();
                 }
             }
         }
@@ -217,7 +217,7 @@ namespace ADC
                     }
                     catch (System.Exception err)
                     {
-                        errorEventList.Add(((int)ErrorCode.ADC_CONFIGS_NOT_DELETED).ToString() + ": " + err.Message);
+                        errorEventList.Add(((int)ErrorCode.SYS_DMCONF_DELETE_ERR).ToString() + ": " + err.Message);
                     }
                 }
             }
@@ -250,7 +250,7 @@ namespace ADC
                 }
                 catch (System.Exception err)
                 {
-                    errorEventList.Add(((int)ErrorCode.ADC_QUERY_ERROR).ToString() + ": " + err.Message);
+                    errorEventList.Add(((int)ErrorCode.SYS_DMCONF_QUERY_ERR).ToString() + ": " + err.Message);
                 }
                 // do that if required buffer size is bigger than accepted buffer size
                 if (bufferSize > QueryResult.Length)
@@ -265,7 +265,7 @@ namespace ADC
                     }
                     catch (System.Exception err)
                     {
-                        errorEventList.Add(((int)ErrorCode.ADC_QUERY_ERROR).ToString() + ": " + err.Message);
+                        errorEventList.Add(((int)ErrorCode.SYS_DMCONF_QUERY_ERR).ToString() + ": " + err.Message);
                     }
                 }
                 // if query result has items return xml

@@ -82,11 +82,11 @@ namespace ADC
 
             switch(errorCode)
             {
-                case (int) ErrorCode.ADC_SIM_NOT_PRESENT:
+                case (int) ErrorCode.SIM_ERR:
                     MessageBox.Show(L10n.text_adc_sim_card_read_error, L10n.text_adc_app_title, MessageBoxButton.OK);
                     break;
 
-                case (int) ErrorCode.ADC_QUERY_ERROR:
+                case (int) ErrorCode.SYS_DMCONF_QUERY_ERR:
                     MessageBox.Show(L10n.text_adc_driver_error, L10n.text_adc_app_title, MessageBoxButton.OK);
                     break;
 

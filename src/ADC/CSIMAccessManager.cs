@@ -141,7 +141,7 @@ namespace ADC
                                 COMstatus = 0;
                                 MCC = String.Empty;
                                 MNC = String.Empty;
-                                errorHandler.ErrorEvent(((int)ErrorCode.ADC_SIM_NOT_PRESENT).ToString());
+                                errorHandler.ErrorEvent(((int)ErrorCode.SIM_ERR).ToString());
                             }
                         }
                     }
@@ -149,7 +149,7 @@ namespace ADC
                     {
                         if (errorHandler != null)
                         {
-                            errorHandler.ErrorEvent(((int)ErrorCode.ADC_SIM_NOT_PRESENT).ToString());
+                            errorHandler.ErrorEvent(((int)ErrorCode.SIM_ERR).ToString());
                         }
                     }
                 }
@@ -157,7 +157,7 @@ namespace ADC
                 {
                     if (errorHandler != null)
                     {
-                        errorHandler.ErrorEvent(((int)ErrorCode.ADC_SIM_READ_ERROR_CARD).ToString() + ": " + err.Message);
+                        errorHandler.ErrorEvent(((int)ErrorCode.SYS_SIM_ERR).ToString() + ": " + err.Message);
                     }
                 }
             }
@@ -165,7 +165,7 @@ namespace ADC
             {
                 if (errorHandler != null)
                 {
-                    errorHandler.ErrorEvent(((int)ErrorCode.ADC_SIM_READ_ERROR_CARD).ToString());
+                    errorHandler.ErrorEvent(((int)ErrorCode.SYS_SIM_ERR).ToString());
                 }
             }
 

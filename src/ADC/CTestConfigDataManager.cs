@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using System.Windows;
-using System.Windows.Resources;
 using System.Collections.Generic;
 
 namespace ADC

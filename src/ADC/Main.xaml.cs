@@ -5,9 +5,6 @@ using System.Windows;
 using Microsoft.Phone.Controls;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 
 namespace ADC
