@@ -138,9 +138,8 @@ namespace ADC
             utf8MCC = enc.GetBytes(strMCC);
             utf8MNC = enc.GetBytes(strMNC);
             
-            operatorList = configDataMgr.GetOperatorName(utf8MCC, utf8MNC);
-
-            return operatorList;
+            // the SIM's list stays, for the profile chosen on the main page is taken from it
+            return configDataMgr.GetOperatorName(utf8MCC, utf8MNC);
         }
         /// <summary>
         /// interface methoodo to recieve callback from DMProcessConfig

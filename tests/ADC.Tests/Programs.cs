@@ -23,7 +23,10 @@ namespace ADC.Tests
             return Path.Combine(root.FullName, project, "bin", output.Parent.Name, output.Name, dll);
         }
 
-        public static Process Start(string dll, string args)
+        /// <summary>
+        /// Starts the program with the environment given; a null value unsets the variable.
+        /// </summary>
+        public static Process Start(string dll, string args, params (string Name, string Value)[] environment)
         {
             var info = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", "\"" + dll + "\" " + args)
             {
@@ -31,6 +34,8 @@ namespace ADC.Tests
                 RedirectStandardOutput = true,
                 UseShellExecute = false,
             };
+            foreach (var variable in environment)
+                info.Environment[variable.Name] = variable.Value;
             return Process.Start(info);
         }
     }
