@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ADC.Tests
 {
-    public class CaptureCardTests
+    public class CaptureCardTests : IDisposable
     {
         static readonly string adc = Programs.Dll("src/ADCard", "adc.dll");
 
@@ -19,17 +19,19 @@ namespace ADC.Tests
             }
         }
 
-        static string NewFolder()
+        /// <summary>
+        /// The test's own folder for the channel files, removed after it.
+        /// </summary>
+        readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "adc-test-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        public void Dispose()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "adc-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
+            Directory.Delete(folder, true);
         }
 
         [Fact]
         public void CaptureSetsUpTheCardAndWaitsForEveryChannelFile()
         {
-            string folder = NewFolder();
             using (Process card = Programs.Start(Programs.Dll("stubs/ADCard", "ADCardStandIn.dll"), ""))
             {
                 try
@@ -60,7 +62,6 @@ namespace ADC.Tests
         [Fact]
         public void WithoutTheCardTheLastRepeatedFlagCountsAndTheMissingFilesAreLogged()
         {
-            string folder = NewFolder();
             var watch = Stopwatch.StartNew();
             string log = RunAdc($"-s {DateTimeOffset.UtcNow.ToUnixTimeSeconds()} -c 2 -t 1 -d 30 -f 150 -m 1 -h 2 -l 20 -o {folder}/run_FR -l 1");
 
