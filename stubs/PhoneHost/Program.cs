@@ -5,7 +5,6 @@
 // line, and after each, once pending work has finished, prints the page. An unhandled exception goes
 // to Application.UnhandledException; when the app doesn't handle it, the app closes.
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
