@@ -92,16 +92,17 @@ namespace adc
                 dataType = ddcFactor == 0 ? 2 : 0;
 
                 // * 6 号接口
-                clockMode = new int[] { 1, -1, 2 }[clockMode];
+                // -c 0 to 2 are looked up; a higher mode, as -c 3 in the field, is sent as given.
+                clockMode = clockMode < 3 ? new int[] { 1, -1, 2 }[clockMode] : clockMode;
                 // triggerMode must be 0 or 1; -t 0 is sent as 1 and -t 1 as 0.
                 triggerMode = new int[] { 1, 0 }[triggerMode];
                 // The channel count must be saved before chEnable is turned into a bit mask,
                 // because the file wait loop uses the count.
                 channelNumber = chEnable;
 
-                // Turns a count of 0 to 4 into a mask of that many low bits, for example 3 becomes
-                // 7 (binary 111).
-                chEnable = new int[] { 0, 1, 3, 7, 15 }[chEnable];
+                // Turns the channel count into a mask of that many low bits, for example 3 becomes
+                // 7 (binary 111) and 6 becomes 63.
+                chEnable = (1 << chEnable) - 1;
 
                 // Any -d value is ignored, because ddcFreq is always sent as 70.
                 ddcFreq = 70; //* 70MHz

@@ -72,5 +72,15 @@ namespace ADC.Tests
             Assert.Contains("[ERROR] 等待3秒后文件仍没有落盘，" + folder + "/run_FR", log);
             Assert.DoesNotContain("File all exists", log);
         }
+
+        [Fact]
+        public void TheFieldExamplesClockModeAndSixChannelsReachTheCard()
+        {
+            string log = RunAdc($"-s {DateTimeOffset.UtcNow.ToUnixTimeSeconds()} -c 3 -t 0 -d 30 -f 150 -m 0 -h 6 -l 5 -o {folder}/run_FR -l 1");
+
+            Assert.Contains("\"clockMode\":3,", log);
+            Assert.Contains("\"chEnable\":63,", log);
+            Assert.Contains("[ERROR] 等待3秒后文件仍没有落盘，" + folder + "/run_FR", log);
+        }
     }
 }
