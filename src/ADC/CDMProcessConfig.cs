@@ -183,6 +183,11 @@ namespace ADC
         /// <param name="e">completion event arguments</param>                
         private void BackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // an exception thrown in the background work is reported as the others
+            if (e.Error != null)
+            {
+                errorEventList.Add(((int)ErrorCode.SYS_DMCONF_ERR).ToString() + ": " + e.Error.Message);
+            }
             // call setting manager method to deal with rest of processes 
             settingsMgr.DoneDmProcessConfig();
 
@@ -232,10 +237,7 @@ namespace ADC
             StringBuilder QueryResult = new StringBuilder(17*1024);
             int bufferSize = default(int);
             string devQueryResult = null;
-            string queryString = "<wap-provisioningdoc>\n"+
-                                 "    <characteristic-query type=\"CM_CellularEntries\" />\n" +
-                                 "    <characteristic-query type=\"PXLOGICAL\" />\n" +
-                                 "</wap-provisioningdoc>";
+            string queryString = GetQueryString(query);
                 
                 
                 
@@ -313,9 +315,11 @@ namespace ADC
                             "</wap-provisioningdoc>";
                     break;
 
+                // the cellular entries with their proxies, as DeleteCurrentSettings deletes both
                 case QueryType.Cellular:
                     query = "<wap-provisioningdoc>\n" +
                             "    <characteristic-query type=\"CM_CellularEntries\" />\n" +
+                            "    <characteristic-query type=\"PXLOGICAL\" />\n" +
                             "</wap-provisioningdoc>";
                     break;
 

@@ -190,7 +190,7 @@ namespace ADC
         /// </summary>
         public void Dispose()
         {
-            if (Microsoft.Devices.Environment.DeviceType == DeviceType.Device)
+            if (Microsoft.Devices.Environment.DeviceType == DeviceType.Device && m_NativeSIMAccess != null)
             {
                 m_NativeSIMAccess.DeInitialize();
             }

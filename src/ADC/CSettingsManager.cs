@@ -113,13 +113,15 @@ namespace ADC
         {
             string configXml = null;
             configXml = configDataMgr.GetSettingsValue(operatorList[selectedIndex].ProvFile);
-            configXml = configXml + "\0";
             if (configXml != null)
             {
+                configXml = configXml + "\0";
                 // process update operations
                 dmProcessConf.ProcessConfigXML(this, configXml);
                 return true;
             }
+            // nothing to write: the update ends here
+            DoneDmProcessConfig();
             return false;
         }
 
@@ -143,7 +145,8 @@ namespace ADC
         }
         /// <summary>
         /// interface methoodo to recieve callback from DMProcessConfig
-        /// callback is issued from backgroundworker do work complete event handler
+        /// callback is issued from backgroundworker do work complete event handler,
+        /// or by UpdateConfigData when there is no config xml to process
         /// 
         /// the method calls Init() routine in application constructor
         /// </summary>

@@ -63,6 +63,24 @@ namespace ADC.Tests
         }
 
         [Fact]
+        public void AQueryAsksForItsOwnType()
+        {
+            var config = new CDMProcessConfig();
+            config.Init();
+            // The device-management driver's store, shared in this process.
+            object device = Activator.CreateInstance(typeof(CDMProcessConfig).Assembly.GetType("ADC.CDMConfigCOM"), true);
+            device.GetType().GetMethod("ProcessConfigXML").Invoke(device, new object[] {
+                "<wap-provisioningdoc><characteristic type=\"NAPDEF\"><characteristic type=\"Query Net\"/></characteristic>" +
+                "<characteristic type=\"PXLOGICAL\"><characteristic type=\"Query Net-PX\"/></characteristic></wap-provisioningdoc>" });
+
+            string internet = config.QueryConfigParameter(QueryType.Internet);
+
+            Assert.Contains("<characteristic type=\"Query Net\" />", internet);
+            Assert.DoesNotContain("PXLOGICAL", internet);
+            Assert.Contains("<characteristic type=\"Query Net-PX\" />", config.QueryConfigParameter(QueryType.Cellular));
+        }
+
+        [Fact]
         public void EachErrorCodeShowsItsMessage()
         {
             var viewModel = new CMainViewModel(null, new CAppModel(new CSettingsManager()));

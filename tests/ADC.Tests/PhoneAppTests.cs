@@ -107,11 +107,13 @@ namespace ADC.Tests
         }
 
         [Fact]
-        public void AMissingProvisioningFileAndTheFailingDeviceShowTheSystemError()
+        public void AMissingProvisioningFileShowsTheSystemErrorAndLeavesTheDevice()
         {
             string output = RunPhone("999", "045");
 
-            Assert.Equal(2, Count(output, "MessageBox [MS-ADC]: ERROR: Internal application error, switch to automatic settings mode."));
+            Assert.Equal(1, Count(output, "MessageBox [MS-ADC]: ERROR: Internal application error, switch to automatic settings mode."));
+            Assert.DoesNotContain("DM ProcessConfigXML", output);
+            Assert.Contains("  ProfileUpdateProgress: progress stopped\n", output);
             Assert.Contains("  LP_ProfileNames: Active network profile: *0 Withdrawn Net (takes no touch)\n", output);
         }
     }
