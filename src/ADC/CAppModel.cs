@@ -117,20 +117,20 @@ namespace ADC
         public void CreateOperatorList(List<Operators> opList)
         {
             List<Operators> newList = new List<Operators>();
-            int listLength, innerLoop; ;
+            int outerLoop, innerLoop;
             int numberCounter = 1;
-            for (listLength = 0; listLength < opList.Count; listLength++)
+            for (outerLoop = 0; outerLoop < opList.Count; outerLoop++)
             {
                 numberCounter = 1;
                 bool reCounter = false;
                 for (innerLoop = 0; innerLoop < opList.Count; innerLoop++)
                 {
-                    int compare = string.Compare(opList[listLength].Name, opList[innerLoop].Name);
+                    int compare = string.Compare(opList[outerLoop].Name, opList[innerLoop].Name);
                     
-                    if (listLength != innerLoop && compare == 0)
+                    if (outerLoop != innerLoop && compare == 0)
                     {
                         reCounter = true;
-                        if (innerLoop < listLength)
+                        if (innerLoop < outerLoop)
                         {
                             numberCounter++;
                         }
@@ -138,11 +138,11 @@ namespace ADC
                 }
                 if (numberCounter > 1 || reCounter)
                 {
-                    newList.Add(new Operators { Name = opList[listLength].Name + " " + numberCounter.ToString()});
+                    newList.Add(new Operators { Name = opList[outerLoop].Name + " " + numberCounter.ToString()});
                 }
                 else
                 {
-                    newList.Add(new Operators { Name = opList[listLength].Name });
+                    newList.Add(new Operators { Name = opList[outerLoop].Name });
                 }
             }
             Source = newList;
@@ -165,13 +165,13 @@ namespace ADC
         /// </summary>
         public void GetVersionString()
         {
-            string strArrowEscape = null;
-            string strNtpd = "\nhttp://www.support.example/global/contact";
+            string strVersionInfo = null;
+            string strSupportContact = "\nhttp://www.support.example/global/contact";
 
-            strArrowEscape = GetAppAttribute("Version");
-            strArrowEscape += strNtpd;
+            strVersionInfo = GetAppAttribute("Version");
+            strVersionInfo += strSupportContact;
 
-            AboutText = string.Format(L10n.text_adc_about, strArrowEscape);
+            AboutText = string.Format(L10n.text_adc_about, strVersionInfo);
         }
         
         /// <summary>
