@@ -38,7 +38,6 @@ namespace ADC
 
         /// <summary>
         /// method to get operator list or names
-        /// --> final
         /// </summary>
         /// <param name="mcc">UICC Mobile Country Code</param>
         /// <param name="mnc">UICC Mobile Network Code</param>
