@@ -258,8 +258,7 @@ namespace ADC
                 if (bufferSize > QueryResult.Length)
                 {
                     // acceptable result doesn't have enough size. get buffer size
-                    QueryResult = null;
-                     QueryResult = new StringBuilder(bufferSize);
+                    QueryResult = new StringBuilder(bufferSize);
                     try
                     {
                         // call query with new buffer size
@@ -345,9 +344,9 @@ namespace ADC
                  replace += "<characteristic type=\"" + item.Attribute("type").Value + "\">\n";
                     foreach(XElement newItem in item.Elements("characteristic"))
                     {
-                        if(newItem.Attribute("type").Value.ToString().Contains("@WAP") ||
-                        newItem.Attribute("type").Value.ToString().Contains("-PX") ||
-                        newItem.Attribute("type").Value.ToString().Contains("-PRXY"))
+                        if(newItem.Attribute("type").Value.Contains("@WAP") ||
+                        newItem.Attribute("type").Value.Contains("-PX") ||
+                        newItem.Attribute("type").Value.Contains("-PRXY"))
                         {
                             replace += "<nocharacteristic type=\"" + newItem.Attribute("type").Value + "\" " + newItem.Attribute("mwid") + "/>\n";
                         }
