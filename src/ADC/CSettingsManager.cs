@@ -158,7 +158,7 @@ namespace ADC
 
         /// <summary>
         /// Error event callback from classes to application layer its handing error messge
-        /// message codes is in ErrorCode.cs file
+        /// message codes are in the ErrorCode enum
         /// </summary>
         /// <param name="error">error text</param>
         public void ErrorEvent(string error)
