@@ -10,7 +10,7 @@ namespace adc
     class Program
     {
         /// <summary>
-        /// Holds the raw command-line values until Clairfy rewrites several of them in place into
+        /// Holds the raw command-line values until Clarify rewrites several of them in place into
         /// the codes the card expects.
         /// </summary>
         class ParamModel
@@ -82,7 +82,7 @@ namespace adc
             /// Call this only once: it replaces index values with card codes, and a second call
             /// would use those codes as indices.
             /// </summary>
-            public ParamModel Clairfy() {
+            public ParamModel Clarify() {
                 // * 13 号接口
                 startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0)).AddSeconds(launchTime);
 
@@ -133,8 +133,8 @@ namespace adc
 
             Dictionary<string, object> kv = new Dictionary<string, object>();
             //然后将解析得到的参数也加上
-            var propertieInfos = ReflectionHelper.PropertyInfos(typeof(ParamModel));
-            foreach (var pi in propertieInfos) {
+            var propertyInfos = ReflectionHelper.PropertyInfos(typeof(ParamModel));
+            foreach (var pi in propertyInfos) {
                 kv.Add(pi.Name, pi.GetValue(param));
             }
             #endregion
@@ -155,7 +155,7 @@ namespace adc
             if (testMode) {
                 var desDate = DateTime.Now.AddSeconds(3);
                 // Test mode sets the launch to about three seconds from now, using the same
-                // local-time epoch as Clairfy.
+                // local-time epoch as Clarify.
                 double dests = (desDate - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0))).TotalSeconds;
                 param.launchTime = (uint)dests;
             }
@@ -268,7 +268,7 @@ namespace adc
                 }
             }
 
-            param.Clairfy();
+            param.Clarify();
             return param;
         }
     }
